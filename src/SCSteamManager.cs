@@ -65,10 +65,18 @@ public class SCSteamManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Empty, so achievements currently only reach analytics through LogAchievementEvent.
+    /// Marks the named achievement as achieved and logs it once; an unknown name changes nothing.
     /// </summary>
     public void GiveAchievement(string AchievementIDName)
     {
+        foreach (Achievement_t achievement in m_Achievements)
+        {
+            if (achievement.m_strName == AchievementIDName && !achievement.m_bAchieved)
+            {
+                achievement.m_bAchieved = true;
+                Debug.Log("Achievement unlocked: " + AchievementIDName);
+            }
+        }
     }
 
     protected virtual void Update()
