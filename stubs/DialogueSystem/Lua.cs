@@ -52,7 +52,27 @@ namespace PixelCrushers.DialogueSystem
 
     public static class Lua
     {
-        internal static Script s_Script = new Script();
+        internal static Script s_Script = NewScript();
+
+        /// <summary>
+        /// MoonSharp takes the engine stand-in's UnityEngine types for Unity and prints a warning
+        /// while it sets up a Unity file loader; scripts never come from files here, so it is muted.
+        /// </summary>
+        static Script NewScript()
+        {
+            System.IO.TextWriter output = Console.Out, error = Console.Error;
+            Console.SetOut(System.IO.TextWriter.Null);
+            Console.SetError(System.IO.TextWriter.Null);
+            try
+            {
+                return new Script();
+            }
+            finally
+            {
+                Console.SetOut(output);
+                Console.SetError(error);
+            }
+        }
 
         public struct Result
         {

@@ -384,6 +384,9 @@ namespace StandIns
             return go;
         }
 
+        /// <summary>Puts a built root into the scene, which wakes it as a scene load would.</summary>
+        public static void AddToScene(GameObject root) => root.transform.SetParent(null);
+
         public static void Step(float dt = FrameTime) => Engine.Step(dt);
 
         public static bool HasQuit => Application.s_Quit;

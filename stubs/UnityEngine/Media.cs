@@ -21,12 +21,14 @@ namespace UnityEngine
         [SerializeField] AudioClip m_Clip;
         [SerializeField] bool m_Loop;
         [SerializeField] float m_Volume = 1f;
+        [SerializeField] bool m_PlayOnAwake = true;
         bool m_Playing;
         double m_PlayStart;
 
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public bool loop { get => m_Loop; set => m_Loop = value; }
         public float volume { get => m_Volume; set => m_Volume = Math.Clamp(value, 0f, 1f); }
+        public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
         public bool isPlaying => m_Playing && m_Clip && (m_Loop || Time.s_Time - m_PlayStart < m_Clip.length);
 
         public void Play()
@@ -38,6 +40,11 @@ namespace UnityEngine
         }
 
         public void Stop() => m_Playing = false;
+
+        void OnEnable()
+        {
+            if (m_PlayOnAwake && !m_Playing) Play();
+        }
 
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
