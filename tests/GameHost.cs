@@ -1,0 +1,36 @@
+using System.Diagnostics;
+
+/// <summary>
+/// Runs the example host as a person would: typed commands in, printed result out, each run with its
+/// own PlayerPrefs folder.
+/// </summary>
+static class GameHost
+{
+    public static readonly string[] NewGame = { "click Start", "wait 2", "click New Game", "wait 1" };
+
+    public static string NewPrefs() => Directory.CreateTempSubdirectory("prefs").FullName;
+
+    public static string Run(params string[] commands) => RunWith(NewPrefs(), commands);
+
+    public static string Play(params string[] commands) => Run(NewGame.Concat(commands).ToArray());
+
+    public static string RunWith(string prefs, params string[] commands)
+    {
+        var start = new ProcessStartInfo("dotnet", typeof(Example.Program).Assembly.Location)
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            UseShellExecute = false,
+        };
+        start.Environment["PERSISTENT_DATA_PATH"] = prefs;
+        using Process process = Process.Start(start);
+        process.StandardInput.Write(string.Join("\n", commands) + "\n");
+        process.StandardInput.Close();
+        string output = process.StandardOutput.ReadToEnd();
+        process.WaitForExit();
+        return output;
+    }
+
+    /// <summary>What the last screen command printed.</summary>
+    public static string LastScreen(string output) => output.Substring(output.LastIndexOf("== screen =="));
+}
