@@ -97,6 +97,7 @@ namespace Example
             {
                 string shows = "";
                 if (go.GetComponent<Button>() != null) shows += " [button]";
+                if (go.GetComponent<Slider>() is Slider slider) shows += $" [slider {slider.value:0.##}]";
                 foreach (Graphic g in go.GetComponents<Graphic>().Where(g => g.enabled))
                 {
                     if (g is TMP_Text tmp && tmp.text.Length > 0) shows += " \"" + tmp.text.Replace("\n", " | ") + "\"";

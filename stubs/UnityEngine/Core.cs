@@ -131,10 +131,10 @@ namespace UnityEngine
         public T GetComponent<T>() => m_Components.Where(c => !c.m_Destroyed).OfType<T>().FirstOrDefault();
         public T[] GetComponents<T>() => m_Components.Where(c => !c.m_Destroyed).OfType<T>().ToArray();
 
-        /// <summary>Self first, then children depth first; only objects active in the hierarchy.</summary>
+        /// <summary>Self first, then children depth first; objects set inactive and theirs are skipped.</summary>
         public T GetComponentInChildren<T>()
         {
-            if (!activeInHierarchy) return default;
+            if (!m_ActiveSelf) return default;
             T own = GetComponent<T>();
             if (own != null) return own;
             foreach (Transform child in transform)
