@@ -102,7 +102,7 @@ namespace Example
                 {
                     if (g is TMP_Text tmp && tmp.text.Length > 0) shows += " \"" + tmp.text.Replace("\n", " | ") + "\"";
                     if (g is Text text && text.text.Length > 0) shows += " \"" + text.text.Replace("\n", " | ") + "\"";
-                    if (g is Image image && image.sprite) shows += " [image " + image.sprite.name + "]";
+                    if (g is Image image && image.sprite) shows += " [image " + image.sprite.name + (image.material ? " " + image.material.name : "") + "]";
                     if (g is RawImage raw && raw.texture) shows += " [video " + raw.texture.name + "]";
                 }
                 if (shows.Length > 0) Console.WriteLine(new string(' ', 2 * EngineHost.Depth(go)) + go.name + ":" + shows);

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Text.Json;
 
 /// <summary>
 /// Runs the example host as a person would: typed commands in, printed result out, each run with its
@@ -30,6 +31,10 @@ static class GameHost
         process.WaitForExit();
         return output;
     }
+
+    /// <summary>A value the game left in its PlayerPrefs file.</summary>
+    public static JsonElement Pref(string prefs, string key) =>
+        JsonDocument.Parse(File.ReadAllText(Path.Combine(prefs, "PlayerPrefs.json"))).RootElement.GetProperty(key);
 
     /// <summary>What the last screen command printed.</summary>
     public static string LastScreen(string output) => output.Substring(output.LastIndexOf("== screen =="));

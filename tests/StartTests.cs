@@ -1,3 +1,7 @@
+using StandIns;
+using UnityEngine;
+using UnityEngine.UI;
+
 /// <summary>Jobs 1 to 6: intro video, start menu, skin, title menu, new game, continue.</summary>
 public class StartTests
 {
@@ -31,5 +35,58 @@ public class StartTests
         string output = GameHost.Run("click Quit", "screen");
         Assert.Contains("[Application] Quit", output);
         Assert.DoesNotContain("== screen ==", output);
+    }
+
+    [Fact]
+    public void MenuElementsTakeTheSkin()
+    {
+        Example.Scenes.BuildStartMenu();
+        GameObject start = GameObject.Find("Start");
+        FlexibleUIData skin = start.GetComponent<FlexibleUIButton>().flexibleUIData;
+        Assert.Equal(skin.buttonColorBlock.normalColor, start.GetComponent<Button>().colors.normalColor);
+        Text title = GameObject.Find("Title").GetComponent<Text>();
+        Assert.Equal(skin.textColor, title.color);
+        Assert.Same(skin.font, title.font);
+        Assert.Equal(skin.imageColor, GameObject.Find("Menu Panel").GetComponent<Image>().color);
+    }
+
+    [Fact]
+    public void TitleMenuOffersContinueOnlyWithASave()
+    {
+        string output = GameHost.Run("click Start", "wait 2", "screen", "click Options", "screen", "click Close Options", "click Credits", "screen", "click Quit");
+        string[] screens = output.Split("== screen ==");
+        Assert.Contains("New Game: [button]", screens[1]);
+        Assert.DoesNotContain("Continue", screens[1]);
+        Assert.Contains("[playing] Audio: MusicRoomFrontPorch", screens[1]);
+        Assert.Contains("Music Volume: [slider -21]", screens[2]);
+        Assert.Contains("Credits Content", screens[3]);
+        Assert.Contains("[Application] Quit", output);
+    }
+
+    [Fact]
+    public void NewGameEntersFirstRoomWithIntroAndStartingItems()
+    {
+        string prefs = GameHost.NewPrefs();
+        string output = GameHost.RunWith(prefs, "click Start", "wait 2", "click New Game", "wait 1", "screen", "click Inventory", "screen");
+        Assert.Contains("[Dialogue] conversation SilviaIntro starts", output);
+        Assert.Contains("Room Label: \"Front Porch\"", output.Split("== screen ==")[1]);
+        string inventory = GameHost.LastScreen(output);
+        foreach (string item in new[] { "ItemStartFBIID", "ItemStartSnack", "ItemStartHandSanitizer" })
+        {
+            Assert.Contains("[image UI/Items/" + item + "]", inventory);
+        }
+        Assert.Contains("Item Name: \"Hand Sanitizer\"", inventory);
+        Assert.Contains("Variable[\"CurrRoomIndex\"]=0", GameHost.Pref(prefs, "SaveSlot0").GetString());
+    }
+
+    [Fact]
+    public void ContinueLoadsTheSavedRoomWithoutTheIntro()
+    {
+        string prefs = GameHost.NewPrefs();
+        GameHost.RunWith(prefs, GameHost.NewGame.Concat(new[] { "wait 4", "click Arrow RoomMainHall", "wait 1" }).ToArray());
+        string output = GameHost.RunWith(prefs, "click Start", "wait 2", "screen", "click Continue", "wait 1", "screen");
+        Assert.Contains("Continue: [button]", output.Split("== screen ==")[1]);
+        Assert.Contains("Room Label: \"Main Hall\"", GameHost.LastScreen(output));
+        Assert.DoesNotContain("SilviaIntro", output);
     }
 }
