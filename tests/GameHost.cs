@@ -36,6 +36,9 @@ static class GameHost
     public static JsonElement Pref(string prefs, string key) =>
         JsonDocument.Parse(File.ReadAllText(Path.Combine(prefs, "PlayerPrefs.json"))).RootElement.GetProperty(key);
 
-    /// <summary>What the last screen command printed.</summary>
-    public static string LastScreen(string output) => output.Substring(output.LastIndexOf("== screen =="));
+    /// <summary>What each screen command printed, in order.</summary>
+    public static string[] Screens(string output) =>
+        output.Split("== screen ==").Skip(1).Select(s => s.Split("\n> ")[0]).ToArray();
+
+    public static string LastScreen(string output) => Screens(output).Last();
 }

@@ -9,7 +9,7 @@ public class StartTests
     public void IntroVideoPlaysOnceThenItsObjectsGo()
     {
         string output = GameHost.Run("wait 0.5", "screen", "wait 3", "screen");
-        Assert.Contains("[video IntroVideo]", output.Split("== screen ==")[1]);
+        Assert.Contains("[video IntroVideo]", GameHost.Screens(output)[0]);
         Assert.Single(output.Split('\n'), l => l.Contains("Video Player plays"));
         string after = GameHost.LastScreen(output);
         Assert.DoesNotContain("Video", after);
@@ -20,8 +20,8 @@ public class StartTests
     public void StartFadesMenuLoadsGameAndPlaysLevelLoop()
     {
         string output = GameHost.Run("wait 1.5", "click Start", "wait 0.5", "screen", "wait 1", "screen");
-        Assert.Matches(@"\[playing\] Menu UI: MusicLevelLoop at volume 0\.\d", output.Split("== screen ==")[1]);
-        Assert.Contains("Menu Panel", output.Split("== screen ==")[1]);
+        Assert.Matches(@"\[playing\] Menu UI: MusicLevelLoop at volume 0\.\d", GameHost.Screens(output)[0]);
+        Assert.Contains("Menu Panel", GameHost.Screens(output)[0]);
         Assert.Contains("[Scene] loaded scene 1", output);
         string game = GameHost.LastScreen(output);
         Assert.DoesNotContain("Menu Panel", game);
@@ -54,12 +54,12 @@ public class StartTests
     public void TitleMenuOffersContinueOnlyWithASave()
     {
         string output = GameHost.Run("click Start", "wait 2", "screen", "click Options", "screen", "click Close Options", "click Credits", "screen", "click Quit");
-        string[] screens = output.Split("== screen ==");
-        Assert.Contains("New Game: [button]", screens[1]);
-        Assert.DoesNotContain("Continue", screens[1]);
-        Assert.Contains("[playing] Audio: MusicRoomFrontPorch", screens[1]);
-        Assert.Contains("Music Volume: [slider -21]", screens[2]);
-        Assert.Contains("Credits Content", screens[3]);
+        string[] screens = GameHost.Screens(output);
+        Assert.Contains("New Game: [button]", screens[0]);
+        Assert.DoesNotContain("Continue", screens[0]);
+        Assert.Contains("[playing] Audio: MusicRoomFrontPorch", screens[0]);
+        Assert.Contains("Music Volume: [slider -21]", screens[1]);
+        Assert.Contains("Credits Content", screens[2]);
         Assert.Contains("[Application] Quit", output);
     }
 
@@ -69,7 +69,7 @@ public class StartTests
         string prefs = GameHost.NewPrefs();
         string output = GameHost.RunWith(prefs, "click Start", "wait 2", "click New Game", "wait 1", "screen", "click Inventory", "screen");
         Assert.Contains("[Dialogue] conversation SilviaIntro starts", output);
-        Assert.Contains("Room Label: \"Front Porch\"", output.Split("== screen ==")[1]);
+        Assert.Contains("Room Label: \"Front Porch\"", GameHost.Screens(output)[0]);
         string inventory = GameHost.LastScreen(output);
         foreach (string item in new[] { "ItemStartFBIID", "ItemStartSnack", "ItemStartHandSanitizer" })
         {
@@ -85,7 +85,7 @@ public class StartTests
         string prefs = GameHost.NewPrefs();
         GameHost.RunWith(prefs, GameHost.NewGame.Concat(new[] { "wait 4", "click Arrow RoomMainHall", "wait 1" }).ToArray());
         string output = GameHost.RunWith(prefs, "click Start", "wait 2", "screen", "click Continue", "wait 1", "screen");
-        Assert.Contains("Continue: [button]", output.Split("== screen ==")[1]);
+        Assert.Contains("Continue: [button]", GameHost.Screens(output)[0]);
         Assert.Contains("Room Label: \"Main Hall\"", GameHost.LastScreen(output));
         Assert.DoesNotContain("SilviaIntro", output);
     }
