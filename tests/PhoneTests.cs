@@ -1,0 +1,63 @@
+/// <summary>Jobs 14 to 17: contacts, messages, notes and the HUD badge.</summary>
+public class PhoneTests
+{
+    static readonly string[] OpenContacts = { "click Phone", "wait 0.1", "click Contacts", "wait 0.1" };
+
+    [Fact]
+    public void ContactsListDividersPipsBiosAndAlibis()
+    {
+        string output = GameHost.Play(new[] { "wait 4", "lua Quest[\"QuestAlibiAl\"].State = \"success\"", "wait 0.1" }
+            .Concat(OpenContacts).Concat(new[] { "screen", "click Contact Button", "screen", "click Back", "screen" }).ToArray());
+        string[] screens = GameHost.Screens(output);
+        Assert.Contains("Letter: \"A\"\n        Contact Button: [button]\n          Contact Label: \"Al\"\n          Contact Pip", screens[0]);
+        Assert.Contains("Letter: \"J\"", screens[0]);
+        Assert.DoesNotContain("Gabriel", screens[0]);
+        Assert.Contains("Portrait: [image Portraits/Al]", screens[1]);
+        Assert.Contains("Bio: \"The neighbour with the loud car.\"", screens[1]);
+        Assert.Contains("Alibi: \"Alibi: |  | Al was washing his car under the street light.\"", screens[1]);
+        Assert.Contains("Contact Label: \"Al\"\n          Letter", screens[2]);
+    }
+
+    [Fact]
+    public void UnfoundAlibiShowsQuestionMarks()
+    {
+        string output = GameHost.Play(OpenContacts.Concat(new[] { "click Contact Button", "screen" }).ToArray());
+        Assert.Contains("Alibi: \"Alibi: |  | ?????\"", GameHost.LastScreen(output));
+    }
+
+    [Fact]
+    public void MessageThreadsStartWithGroupAndShowBubbles()
+    {
+        string output = GameHost.Play("click Phone", "wait 0.1", "click Messages", "wait 0.1", "screen", "click Contact Button", "screen");
+        string list = GameHost.Screens(output)[0];
+        Assert.True(list.IndexOf("\"Group Chat\"") < list.IndexOf("\"Kaeldra\""));
+        Assert.True(list.IndexOf("\"Kaeldra\"") < list.IndexOf("\"Silvia\""));
+        Assert.DoesNotContain("\"Scott\"", list);
+        string thread = GameHost.LastScreen(output);
+        Assert.Contains("Text To Gabriel: [image TextToGabriel]\n          Sender Picture: [image Portraits/Scott]\n          Sender: \"Scott\"\n          Time: \"8:30\"\n          Message: \"Party at the house tonight!\"", thread);
+        Assert.Contains("Text From Gabriel: [image TextFromGabriel]\n          Sender Picture: [image Portraits/Gabriel]\n          Sender: \"Gabriel\"", thread);
+    }
+
+    [Fact]
+    public void NotesListDescriptionsInStartOrderAndMarkThemRead()
+    {
+        string output = GameHost.Play("lua Quest[\"QuestAlibiAl\"].State = \"active\"", "wait 4", "click Phone", "wait 0.1", "screen",
+            "click Notes", "screen", "click Home Button", "screen");
+        string[] screens = GameHost.Screens(output);
+        Assert.Contains("Notes Count: \"3\"", screens[0]);
+        Assert.Contains("Notes Text: \"Ask Al where he was. |  | Find all eight reptiles hiding in the house. |  | Ask Silvia where she was. |  | \"", screens[1]);
+        Assert.DoesNotContain("Notification Pip", screens[1]);
+        Assert.DoesNotContain("Notes Pip", screens[2]);
+    }
+
+    [Fact]
+    public void HudBadgeCountsNewDescribedQuestsAndCompletedAlibis()
+    {
+        string output = GameHost.Play("screen", "wait 4", "lua Quest[\"QuestWarmUp\"].State = \"active\"", "click Kaeldra", "wait 0.1", "screen",
+            "wait 6", "screen");
+        string[] screens = GameHost.Screens(output);
+        Assert.DoesNotContain("Notification Pip", screens[0]);
+        Assert.Contains("Notification Count: \"2\"", screens[1]);
+        Assert.Contains("Notification Count: \"3\"", screens[2]);
+    }
+}
