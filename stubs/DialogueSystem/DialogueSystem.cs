@@ -73,7 +73,6 @@ namespace PixelCrushers.DialogueSystem
         public static DialogueSystemController instance { get; internal set; }
         public static DatabaseManager DatabaseManager => instance.m_DatabaseManager;
         public static DialogueDatabase masterDatabase => instance.m_DatabaseManager.masterDatabase;
-        public static bool isConversationActive => instance.m_Active != null;
 
         public static void StartConversation(string title) => instance.StartConversation(title);
         public static void StopConversation() => instance.StopConversation();

@@ -89,7 +89,6 @@ namespace PixelCrushers.DialogueSystem
                 : m_Value.Type == DataType.Number ? m_Value.Number != 0 : string.Equals(asString, "true", StringComparison.OrdinalIgnoreCase);
             public int AsInt => asInt;
             public bool AsBool => asBool;
-            public string AsString => asString;
         }
 
         /// <summary>Runs Lua code; an error is logged and gives an empty result.</summary>

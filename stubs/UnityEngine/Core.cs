@@ -274,8 +274,6 @@ namespace UnityEngine
 
         public Transform parent { get => m_Parent; set => SetParent(value); }
         public Transform root => m_Parent == null ? this : m_Parent.root;
-        public int childCount => m_Children.Count;
-        public Transform GetChild(int index) => m_Children[index];
 
         public void SetParent(Transform newParent)
         {

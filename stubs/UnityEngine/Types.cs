@@ -53,7 +53,6 @@ namespace UnityEngine
         public static Color red => new Color(1, 0, 0);
         public static Color black => new Color(0, 0, 0);
         public static Color white => new Color(1, 1, 1);
-        public static Color clear => new Color(0, 0, 0, 0);
         public override string ToString() => $"RGBA({r:0.###}, {g:0.###}, {b:0.###}, {a:0.###})";
     }
 
@@ -94,8 +93,6 @@ namespace UnityEngine
         internal static double s_Time, s_RealTime, s_LevelTime;
         public static float deltaTime { get; internal set; }
         public static int frameCount { get; internal set; }
-        public static float time => (float)s_Time;
-        public static float realtimeSinceStartup => (float)s_RealTime;
         public static float timeSinceLevelLoad => (float)s_LevelTime;
     }
 
@@ -212,9 +209,8 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect, name = texture.name };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, name = texture.name };
     }
 
     public class Material : Object { }
