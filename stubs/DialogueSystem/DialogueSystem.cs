@@ -241,7 +241,7 @@ namespace PixelCrushers.DialogueSystem
 
         internal void RaiseUpdateTracker() => receivedUpdateTracker?.Invoke();
 
-        /// <summary>A participant's scene object, found by the actor's name.</summary>
+        /// <summary>A participant's scene object, found by the actor's name; both are told of the actor's transform.</summary>
         Transform Participant(string actorName) => GameObject.Find(actorName)?.transform;
 
         internal void StartConversation(string title)
@@ -261,7 +261,7 @@ namespace PixelCrushers.DialogueSystem
             m_Actor = Participant(conv.ActorName);
             m_Conversant = Participant(conv.ConversantName);
             Console.WriteLine("[Dialogue] conversation " + title + " starts");
-            m_Actor?.SendMessage("OnConversationStart", m_Conversant ?? transform);
+            m_Actor?.SendMessage("OnConversationStart", m_Actor);
             m_Conversant?.SendMessage("OnConversationStart", m_Actor ?? transform);
             m_Routine = StartCoroutine(Run(conv));
         }
@@ -298,7 +298,7 @@ namespace PixelCrushers.DialogueSystem
             Console.WriteLine("[Dialogue] conversation " + m_Active.Title + " ends");
             m_Active = null;
             Transform actor = m_Actor ?? transform;
-            m_Actor?.SendMessage("OnConversationEnd", m_Conversant ?? transform);
+            m_Actor?.SendMessage("OnConversationEnd", actor);
             m_Conversant?.SendMessage("OnConversationEnd", actor);
             conversationEnded?.Invoke(actor);
         }
