@@ -230,14 +230,16 @@ namespace PixelCrushers.DialogueSystem
             {
                 foreach (DialogueEntry e in c.dialogueEntries)
                 {
-                    string status = SimStatus(c, e).String;
+                    string status = DialogEntry(c.id, e.id).Get("SimStatus").String;
                     if (status != "Untouched") sb.Append($"Conversation[{c.id}].Dialog[{e.id}].SimStatus=\"{status}\"\n");
                 }
             }
             return sb.ToString();
         }
 
-        static DynValue SimStatus(Conversation c, DialogueEntry e) => Lua.s_Script.DoString($"return Conversation[{c.id}].Dialog[{e.id}].SimStatus");
+        /// <summary>The Lua table Conversation[conversationId].Dialog[entryId].</summary>
+        static Table DialogEntry(int conversationId, int entryId) =>
+            Lua.Table("Conversation").Get(conversationId).Table.Get("Dialog").Table.Get(entryId).Table;
 
         internal void RaiseUpdateTracker() => receivedUpdateTracker?.Invoke();
 
@@ -277,7 +279,7 @@ namespace PixelCrushers.DialogueSystem
                     Actor speaker = m_DatabaseManager.masterDatabase.actors.FirstOrDefault(a => a.Name == entry.ActorName);
                     Console.WriteLine("[Dialogue] " + (speaker?.LocalizedName ?? entry.ActorName) + ": " + text);
                 }
-                Lua.Run($"Conversation[{conv.id}].Dialog[{entry.id}].SimStatus = \"WasDisplayed\"");
+                DialogEntry(conv.id, entry.id)["SimStatus"] = "WasDisplayed";
                 Lua.Run(entry.Script);
                 if (m_Active != conv) yield break;
                 if (!string.IsNullOrEmpty(text)) yield return new WaitForSeconds(Math.Max(2f, text.Length / 30f));
