@@ -80,13 +80,16 @@ public class StartTests
     }
 
     [Fact]
-    public void ContinueLoadsTheSavedRoomWithoutTheIntro()
+    public void ContinueLoadsTheSavedRoomWithoutTheIntros()
     {
         string prefs = GameHost.NewPrefs();
-        GameHost.RunWith(prefs, GameHost.NewGame.Concat(new[] { "wait 4", "click Arrow RoomMainHall", "wait 1" }).ToArray());
+        GameHost.RunWith(prefs, GameHost.NewGame);
+        string afterNewGame = GameHost.RunWith(prefs, "click Start", "wait 2", "click Continue", "wait 1", "click Arrow RoomMainHall", "wait 1");
+        Assert.DoesNotContain("SilviaIntro", afterNewGame);
+        Assert.Contains("conversation RoomMainHallIntro starts", afterNewGame);
         string output = GameHost.RunWith(prefs, "click Start", "wait 2", "screen", "click Continue", "wait 1", "screen");
         Assert.Contains("Continue: [button]", GameHost.Screens(output)[0]);
         Assert.Contains("Room Label: \"Main Hall\"", GameHost.LastScreen(output));
-        Assert.DoesNotContain("SilviaIntro", output);
+        Assert.DoesNotContain("Intro starts", output);
     }
 }

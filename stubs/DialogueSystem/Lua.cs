@@ -1,6 +1,7 @@
 // Stand-in for the Dialogue System's Lua layer (PixelCrushers, PixelCrushers.DialogueSystem):
 // Lua, DialogueLua, QuestLog and SaveSystem over one MoonSharp environment, written from what src/ calls.
 using System;
+using System.Collections;
 using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
@@ -24,7 +25,15 @@ namespace PixelCrushers
 
         public static bool HasSavedGameInSlot(int slotNumber) => PlayerPrefs.HasKey(Key(slotNumber));
         public static void DeleteSavedGameInSlot(int slotNumber) => PlayerPrefs.DeleteKey(Key(slotNumber));
-        public static void SaveToSlot(int slotNumber) => PlayerPrefs.SetString(Key(slotNumber), DialogueManager.instance.SaveState());
+
+        /// <summary>Records the game one frame after the call, as the library does, on the dialogue manager.</summary>
+        public static void SaveToSlot(int slotNumber) => DialogueManager.instance.StartCoroutine(SaveNextFrame(slotNumber));
+
+        static IEnumerator SaveNextFrame(int slotNumber)
+        {
+            yield return null;
+            PlayerPrefs.SetString(Key(slotNumber), DialogueManager.instance.SaveState());
+        }
 
         public static void LoadFromSlot(int slotNumber)
         {
