@@ -63,25 +63,36 @@ namespace Example
             }
         }
 
-        static GameObject Find(string name)
+        /// <summary>
+        /// The active object named NAME; failing that, the first one showing the text NAME, or its
+        /// nearest parent that takes the command.
+        /// </summary>
+        static GameObject Find(string name, Func<GameObject, bool> takes = null)
         {
             GameObject go = GameObject.Find(name);
+            GameObject shown = go == null ? EngineHost.SceneObjects().FirstOrDefault(o => o.GetComponents<Graphic>()
+                .Any(g => g.enabled && (g is TMP_Text tmp ? tmp.text : (g as Text)?.text) == name)) : null;
+            for (Transform t = shown?.transform; t != null && go == null; t = t.parent)
+            {
+                if (takes == null || takes(t.gameObject)) go = t.gameObject;
+            }
             if (go == null) Console.WriteLine("Nothing named " + name);
             return go;
         }
 
         static void Click(string name)
         {
-            GameObject go = Find(name);
+            GameObject go = Find(name, g => g.GetComponent<Button>() != null || g.GetComponents<IPointerDownHandler>().Any());
             if (go == null) return;
             Button button = go.GetComponent<Button>();
             if (button != null) button.onClick.Invoke();
-            else Pointer<IPointerDownHandler>(name, (h, e) => h.OnPointerDown(e));
+            else Send<IPointerDownHandler>(go, (h, e) => h.OnPointerDown(e));
         }
 
-        static void Pointer<T>(string name, Action<T, PointerEventData> send)
+        static void Pointer<T>(string name, Action<T, PointerEventData> send) => Send(Find(name, g => g.GetComponents<T>().Any()), send);
+
+        static void Send<T>(GameObject go, Action<T, PointerEventData> send)
         {
-            GameObject go = Find(name);
             if (go == null) return;
             foreach (T handler in go.GetComponents<T>())
             {

@@ -6,16 +6,16 @@ public class PhoneTests
     [Fact]
     public void ContactsListDividersPipsBiosAndAlibis()
     {
-        string output = GameHost.Play(new[] { "wait 4", "lua Quest[\"QuestAlibiAl\"].State = \"success\"", "wait 0.1" }
-            .Concat(OpenContacts).Concat(new[] { "screen", "click Contact Button", "screen", "click Back", "screen" }).ToArray());
+        string output = GameHost.Play(new[] { "wait 4", "lua Quest[\"QuestAlibiSilvia\"].State = \"success\"", "wait 0.1" }
+            .Concat(OpenContacts).Concat(new[] { "screen", "click Silvia", "screen", "click Back", "screen" }).ToArray());
         string[] screens = GameHost.Screens(output);
-        Assert.Contains("Letter: \"A\"\n        Contact Button: [button]\n          Contact Label: \"Al\"\n          Contact Pip", screens[0]);
-        Assert.Contains("Letter: \"J\"", screens[0]);
+        Assert.Contains("Letter: \"A\"\n        Contact Button: [button]\n          Contact Label: \"Al\"\n          Letter", screens[0]);
+        Assert.Contains("Contact Label: \"Silvia\"\n          Contact Pip", screens[0]);
         Assert.DoesNotContain("Gabriel", screens[0]);
-        Assert.Contains("Portrait: [image Portraits/Al]", screens[1]);
-        Assert.Contains("Bio: \"The neighbour with the loud car.\"", screens[1]);
-        Assert.Contains("Alibi: \"Alibi: |  | Al was washing his car under the street light.\"", screens[1]);
-        Assert.Contains("Contact Label: \"Al\"\n          Letter", screens[2]);
+        Assert.Contains("Portrait: [image Portraits/Silvia]", screens[1]);
+        Assert.Contains("Bio: \"The host. Knows everyone's secrets.\"", screens[1]);
+        Assert.Contains("Alibi: \"Alibi: |  | Silvia was in the kitchen all night.\"", screens[1]);
+        Assert.Contains("Contact Label: \"Silvia\"\n          Letter", screens[2]);
     }
 
     [Fact]
@@ -28,13 +28,14 @@ public class PhoneTests
     [Fact]
     public void MessageThreadsStartWithGroupAndShowBubbles()
     {
-        string output = GameHost.Play("click Phone", "wait 0.1", "click Messages", "wait 0.1", "screen", "click Contact Button", "screen");
+        string output = GameHost.Play("click Phone", "wait 0.1", "click Messages", "wait 0.1", "screen", "click Silvia", "screen");
         string list = GameHost.Screens(output)[0];
         Assert.True(list.IndexOf("\"Group Chat\"") < list.IndexOf("\"Kaeldra\""));
         Assert.True(list.IndexOf("\"Kaeldra\"") < list.IndexOf("\"Silvia\""));
         Assert.DoesNotContain("\"Scott\"", list);
+        Assert.DoesNotContain("Contact Pip", list);
         string thread = GameHost.LastScreen(output);
-        Assert.Contains("Text To Gabriel: [image TextToGabriel]\n          Sender Picture: [image Portraits/Scott]\n          Sender: \"Scott\"\n          Time: \"8:30\"\n          Message: \"Party at the house tonight!\"", thread);
+        Assert.Contains("Text To Gabriel: [image TextToGabriel]\n          Sender Picture: [image Portraits/Silvia]\n          Sender: \"Silvia\"\n          Time: \"9:00\"\n          Message: \"Did you get my invite?\"", thread);
         Assert.Contains("Text From Gabriel: [image TextFromGabriel]\n          Sender Picture: [image Portraits/Gabriel]\n          Sender: \"Gabriel\"", thread);
     }
 
