@@ -47,8 +47,8 @@ public class ItemInScene : ClickableUIElement {
                     bool canPickup = true;
                     if (!string.IsNullOrEmpty(m_OnlyAllowPickupDuringQuest))
                     {
-                        // Pickup is allowed only once the named quest has reached Success.
-                        if (QuestLog.GetQuestState(m_OnlyAllowPickupDuringQuest) != QuestState.Success)
+                        // Pickup is allowed only while the named quest is active.
+                        if (QuestLog.GetQuestState(m_OnlyAllowPickupDuringQuest) != QuestState.Active)
                         {
                             canPickup = false;
                         }

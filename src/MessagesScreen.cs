@@ -99,7 +99,7 @@ public class MessagesScreen : PhoneScreenBase
         // Find number of texts
         // HACK: just use hardcoded upper limit for text messages max. Finding them takes too long
         int maxAttempts = 20;
-        int numTexts = 0;
+        int numTexts = maxAttempts;
 
         // Reads TextMsg_<name>_1, _2, ... until the lookup returns the key itself, meaning it is
         // missing.
@@ -109,7 +109,6 @@ public class MessagesScreen : PhoneScreenBase
 
             if(SCGameMgr.GetLocalizedText(localizationKey) == localizationKey)
             {
-                // If all 20 keys exist, numTexts stays 0 and nothing is shown.
                 numTexts = i;
                 break;
             }
@@ -119,9 +118,9 @@ public class MessagesScreen : PhoneScreenBase
         {
             string txtMsg = SCGameMgr.GetLocalizedText("TextMsg_" + actorName + "_" + (i+1));
 
-            // Each message is "time/sender/text"; a '/' inside the text cuts it at the third part,
+            // Each message is "time/sender/text"; a '/' inside the text stays in the third part,
             // and entries with fewer than three parts are skipped.
-            string[] tokens = txtMsg.Split('/');
+            string[] tokens = txtMsg.Split(new char[] { '/' }, 3);
 
             if (tokens.Length >= 3)
             {

@@ -44,7 +44,7 @@ public class NotesScreen : PhoneScreenBase
             sortedNotes.Add(newPair);
         }
 
-        sortedNotes.Sort((x,y) => { return x.dateAdded < y.dateAdded ? -1 : 1; }); 
+        sortedNotes.Sort((x,y) => { return x.dateAdded.CompareTo(y.dateAdded); }); 
         int numNewNotes = 0;
         string fullString = "";
 

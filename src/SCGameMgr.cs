@@ -434,10 +434,7 @@ public class SCGameMgr : MonoBehaviour
                 QuestState state = PixelCrushers.DialogueSystem.QuestLog.GetQuestState(qName);
                 // Seeds the diff table with loaded states so Update does not treat restored
                 // progress as new events.
-                if (!m_LastFrameQuestStates.ContainsKey(qName))
-                {
-                    m_LastFrameQuestStates.Add(qName, state);
-                }
+                m_LastFrameQuestStates[qName] = state;
             }
         }
     }

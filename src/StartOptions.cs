@@ -8,7 +8,7 @@ public class StartOptions : MonoBehaviour {
 
 	// Designer fields
 	public MenuSettings menuSettingsData;		// Storage for settings data, must be attached at all times
-	public int sceneToStart = 1;				// Build index of scene to start on the Play button click
+	public int sceneToStart = 1;				// Not read: the Play button loads menuSettingsData.nextSceneIndex
 
 	public bool changeScenes;					// Turn this on if your scene changes with the Play button
 	public bool changeMusicOnStart;
@@ -86,7 +86,7 @@ public class StartOptions : MonoBehaviour {
 	{
 		inMainMenu = false;
 		showPanels.HideMenu ();
-		UnityEngine.SceneManagement.SceneManager.LoadScene (sceneToStart);
+		UnityEngine.SceneManagement.SceneManager.LoadScene (menuSettingsData.nextSceneIndex);
 	}
 
 	public void HideDelayed()

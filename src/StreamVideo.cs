@@ -32,7 +32,6 @@ public class StreamVideo : MonoBehaviour {
 
         while (!videoPlayer.isPrepared) {
             yield return videoPrepareWait;
-            break;
         }
 
         rawImage.enabled = true;

@@ -28,7 +28,8 @@ public class PhoneTests
     [Fact]
     public void MessageThreadsStartWithGroupAndShowBubbles()
     {
-        string output = GameHost.Play("click Phone", "wait 0.1", "click Messages", "wait 0.1", "screen", "click Silvia", "screen");
+        string data = GameHost.DataWithTexts(Enumerable.Range(3, 18).Select(i => KeyValuePair.Create("TextMsg_Silvia_" + i, "9:" + i + "/Silvia/Message " + i)));
+        string output = GameHost.RunIn(data, GameHost.NewPrefs(), GameHost.NewGame.Concat(new[] { "click Phone", "wait 0.1", "click Messages", "wait 0.1", "screen", "click Silvia", "screen" }).ToArray());
         string list = GameHost.Screens(output)[0];
         Assert.True(list.IndexOf("\"Group Chat\"") < list.IndexOf("\"Kaeldra\""));
         Assert.True(list.IndexOf("\"Kaeldra\"") < list.IndexOf("\"Silvia\""));
@@ -37,6 +38,7 @@ public class PhoneTests
         string thread = GameHost.LastScreen(output);
         Assert.Contains("Text To Gabriel: [image TextToGabriel]\n          Sender Picture: [image Portraits/Silvia]\n          Sender: \"Silvia\"\n          Time: \"9:00\"\n          Message: \"Did you get my invite?\"", thread);
         Assert.Contains("Text From Gabriel: [image TextFromGabriel]\n          Sender Picture: [image Portraits/Gabriel]\n          Sender: \"Gabriel\"", thread);
+        Assert.Contains("Message: \"Message 20\"", thread);
     }
 
     [Fact]

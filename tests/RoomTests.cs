@@ -52,7 +52,7 @@ public class RoomTests
     [Fact]
     public void ModalMessageIsReusedAndClosesOnOk()
     {
-        string output = GameHost.Play("wait 4", "click Arrow RoomBath", "click Reptile 2", "screen", "click OK", "screen");
+        string output = GameHost.Play("wait 5", "lua Quest[\"QuestFindReptiles\"].State = \"unassigned\"", "click Arrow RoomBath", "click Reptile 2", "screen", "click OK", "screen");
         string shown = GameHost.Screens(output)[0];
         Assert.Single(shown.Split('\n'), l => l.Contains("OK: [button]"));
         Assert.Contains("Message: \"You can't take that yet.\"", shown);
@@ -76,11 +76,11 @@ public class RoomTests
     }
 
     [Fact]
-    public void PickupWaitsForItsQuestToSucceed()
+    public void PickupWaitsForItsQuestToBeActive()
     {
-        string output = GameHost.Play("wait 4", "click Reptile 3", "wait 3", "click Reptile 2", "click OK",
+        string output = GameHost.Play("wait 5", "lua Quest[\"QuestFindReptiles\"].State = \"success\"", "click Reptile 3", "wait 3", "click Reptile 2", "click OK",
             "lua return Variable[\"TriedReptile\"]", "lua return Item[\"ItemReptile2\"].State",
-            "lua Quest[\"QuestFindReptiles\"].State = \"success\"", "click Reptile 2", "lua return Item[\"ItemReptile2\"].State");
+            "lua Quest[\"QuestFindReptiles\"].State = \"active\"", "click Reptile 2", "lua return Item[\"ItemReptile2\"].State");
         Assert.Contains("[Dialogue] conversation ReptileNotYet starts", output);
         Assert.Contains("[Audio] Audio plays click", output);
         Assert.Contains("[Lua] true\n", output);
