@@ -43,7 +43,7 @@ public class ClimaxAnimScript : MonoBehaviour
             if (m_Counter % 3 == 0)
             {
                 Vector3 shakeVector = Random.insideUnitSphere;
-                float progressPercentage = 1 - (m_ShakeDuration / 1.8f);
+                float progressPercentage = 1 - (m_ShakeDuration / ANIM_TIME_IN_SEC);
                 // Ease-out curve p*(2-p): at p = 0.5 strength is 0.75, giving a shake of 50 * 0.25
                 // = 12.5 units.
                 float strength = (progressPercentage) * (2 - progressPercentage);
@@ -70,9 +70,7 @@ public class ClimaxAnimScript : MonoBehaviour
 
     public void TriggerShake()
     {
-        // 1.8 matches ANIM_TIME_IN_SEC and the divisor in Update's progress formula, so change all
-        // three together.
-        m_ShakeDuration = 1.8f;
+        m_ShakeDuration = ANIM_TIME_IN_SEC;
 		m_Boom.transform.localScale = new Vector3(0,0);
 		Sequence sequence = DOTween.Sequence ();
 		// Boom grows from 0.3 s to 0.66 s.

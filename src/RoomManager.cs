@@ -106,7 +106,7 @@ public class RoomManager : MonoBehaviour
             m_HUDMenu.transform.SetAsLastSibling();
 
             //Remember where you are
-            SCGameMgr.Inst.SetVar("CurrRoomIndex", index);
+            SCGameMgr.Inst.SetVar(SCGameMgr.KEY_INT_ROOM_INDEX, index);
 
             // stop any conversation
             DialogueManager.StopConversation();
