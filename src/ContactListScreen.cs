@@ -43,11 +43,6 @@ public class ContactListScreen : MonoBehaviour
 
         if (text)
         {
-            // Track this button
-            string codeName = CodeName;
-            // Copies captured by the click lambda so each button keeps its own name and index.
-            int localIndex = index;
-
             text.text = DisplayName;
 
             bool isUnread = false;
@@ -58,7 +53,7 @@ public class ContactListScreen : MonoBehaviour
             {
                 // NotificationState 1 means unread; clicking sets it to 2, so a read alibi is not
                 // counted again.
-                isUnread = DialogueLua.GetQuestField("QuestAlibi" + codeName, "NotificationState").asInt == 1;
+                isUnread = DialogueLua.GetQuestField("QuestAlibi" + CodeName, "NotificationState").asInt == 1;
                 notificationWrapper.m_HUDNotificationPip.SetActive(isUnread);
             }
 
@@ -72,12 +67,12 @@ public class ContactListScreen : MonoBehaviour
                     // Mark as read if this is their alibi
                     if (isUnread)
                     {
-                        DialogueLua.SetQuestField("QuestAlibi" + codeName, "NotificationState", 2);
+                        DialogueLua.SetQuestField("QuestAlibi" + CodeName, "NotificationState", 2);
                         notificationWrapper.m_HUDNotificationPip.SetActive(false);
                         isUnread = false;
                     }
 
-                    onContactButtonClicked(codeName, localIndex);
+                    onContactButtonClicked(CodeName, index);
                 }
             });
         }
@@ -143,10 +138,9 @@ public class ContactListScreen : MonoBehaviour
                 SortedActorList.Sort((Actor a, Actor b) =>
                 {
                     Lua.Result textMsgNumA = DialogueLua.GetActorField(a.Name, "NumTextMessages");
-                    var notifStateA = textMsgNumA.asInt;
 
                     Lua.Result textMsgNumB = DialogueLua.GetActorField(b.Name, "NumTextMessages");
-                    return notifStateA.CompareTo(textMsgNumB.asInt);
+                    return textMsgNumA.asInt.CompareTo(textMsgNumB.asInt);
                 });
 
                 // Init buttons

@@ -272,7 +272,7 @@ public class RoomManager : MonoBehaviour
 
     public void ShowEndingScreen()
     {
-        GameObject endingGO = GameObject.Instantiate(m_EndingScreenPrefab, m_RoomContainer.transform);
+        GameObject.Instantiate(m_EndingScreenPrefab, m_RoomContainer.transform);
     }
 
 

@@ -141,9 +141,8 @@ public class SCAudioMgr : MonoBehaviour
             {
                 // Every named sound shares one source at full volume, so a new one cuts off the
                 // last. PlayDefaultClick layers via PlayOneShot instead.
-                float thisVol = 1.0f;
                 m_SFXSource.clip = clip;
-                m_SFXSource.volume = thisVol;
+                m_SFXSource.volume = 1.0f;
                 m_SFXSource.Play();
             }
         }

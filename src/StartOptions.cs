@@ -119,8 +119,7 @@ public class StartOptions : MonoBehaviour {
 			elapsedTime += Time.deltaTime;
 			// Lerp clamps its factor, so a last frame that overshoots still lands exactly on
 			// endAlpha; halfway through a 0 to 1 fade, alpha is 0.5.
-			float dumDum = Mathf.Lerp(startAlpha, endAlpha, (elapsedTime / totalDuration));
-			canvasGroupToFadeAlpha.alpha = dumDum;
+			canvasGroupToFadeAlpha.alpha = Mathf.Lerp(startAlpha, endAlpha, (elapsedTime / totalDuration));
 			yield return null;			// This causes Unity to wait till next interval to resume.
 		}
 
